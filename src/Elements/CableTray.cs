@@ -4,7 +4,6 @@ using Autodesk.DesignScript.Geometry;
 using Autodesk.DesignScript.Runtime;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
-using Autodesk.Revit.DB.Structure;
 using DynamoServices;
 using Revit.Elements;
 using Revit.GeometryConversion;
