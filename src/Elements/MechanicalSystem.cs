@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Autodesk.DesignScript.Runtime;
 using Autodesk.Revit.DB.Mechanical;
 using Revit.Elements;
-using RevitServices.Persistence;
 
 namespace DuctTape.Revit.Elements
 {
@@ -18,8 +17,6 @@ namespace DuctTape.Revit.Elements
         [MultiReturn(new[] { "elements" })]
         public static Dictionary<string, object> Elements(Element mechanicalSystem)
         {
-            var rDoc = DocumentManager.Instance.CurrentDBDocument;
-
             var elements = new List<Element>();
 
             var rMechSys = (Autodesk.Revit.DB.Mechanical.MechanicalSystem)mechanicalSystem.InternalElement;

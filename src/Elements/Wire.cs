@@ -4,7 +4,6 @@ using Autodesk.DesignScript.Runtime;
 using Autodesk.Revit.DB.Electrical;
 using Revit.Elements;
 using Revit.GeometryConversion;
-using RevitServices.Persistence;
 using Point = Autodesk.DesignScript.Geometry.Point;
 using Curve = Autodesk.DesignScript.Geometry.Curve;
 
@@ -52,7 +51,6 @@ namespace DuctTape.Revit.Elements
         [MultiReturn(new[] { "curve" })]
         public static Dictionary<string, object> Curve(Element wire)
         {
-            var rDoc = DocumentManager.Instance.CurrentDBDocument;
             var rWire = (Autodesk.Revit.DB.Electrical.Wire)wire.InternalElement;
             
             var index = 0;
