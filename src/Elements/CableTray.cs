@@ -39,8 +39,6 @@ namespace DuctTape.Revit.Elements
         {
             var rDoc = DocumentManager.Instance.CurrentDBDocument;
 
-            Element rTray = null;
-
             var curveEnd = line.EndPoint.ToXyz(true);
             var curveStart = line.StartPoint.ToXyz(true);
 
@@ -62,7 +60,7 @@ namespace DuctTape.Revit.Elements
             TransactionManager.Instance.EnsureInTransaction(rDoc);
             // End and start are passed in reverse order, so the tray runs from the line's end
             // point to its start point.
-            rTray = DB.Electrical.CableTray.Create(rDoc,
+            var rTray = DB.Electrical.CableTray.Create(rDoc,
                 cableTrayType.InternalElement.Id,
                 curveEnd,
                 curveStart,
